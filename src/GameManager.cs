@@ -435,6 +435,13 @@ public class GameManager : MonoBehaviour, IStoreListener
 		SetSelectedColorAfterShare(2);
 	}
 
+	public void DoThisForNorvaZoTwitter()
+	{
+		ResetSelectedInShopScreen();
+		PlayerPrefs.SetInt("isNorvaZoTwitterShared", 1);
+		SetSelectedColorAfterShare(1);
+	}
+
 	public void EnableThis(GameObject obj)
 	{
 		obj.SetActive(true);
@@ -478,6 +485,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 	public void GameOver()
 	{
 		PlayerPrefs.SetInt("ShouldGamePlayBeRestored", 0);
+		reportScoreImmediately();
 		ContinuePlaying.SetActive(false);
 		GetOneMoreChance.SetActive(false);
 		Icons.SetActive(false);
@@ -800,6 +808,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 	public void LeaderBoard()
 	{
+		Social.ShowLeaderboardUI();
 	}
 
 	public static string Log(params object[] data)
@@ -1565,6 +1574,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 					print(message);
 				}
 			};
+		Social.localUser.Authenticate(authAction);
 
 
 		InstantiatedRowsParent = new GameObject();
@@ -1648,6 +1658,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 					Log("Score saved");
 				}
 			};
+		Social.ReportScore(highScore, leaderboardID, reportscoreAction);
 	}
 
 
