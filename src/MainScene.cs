@@ -25,14 +25,13 @@ public static class MainScene {
         gm.DownWall.AddComponent<Animation> ();
 
         // Balls live in a space scaled by 0.01; the idle swing circles around "center" at the
-        // distance to "point". Ball counts every child of BallsParent as a ball, so center and
-        // point sit in "BallsOrbit", which has the same position and scale.
+        // distance to "point", both given in that space. Ball counts every child of BallsParent
+        // as a ball, and it compares a landed ball's localPosition with center.position, so
+        // center and point sit at the origin's scale 1, where both read the same.
         gm.BallsParent = Make ("BallsParent", world, 0, -5.5f);
         gm.BallsParent.transform.localScale = new Vector3 (0.01f, 0.01f, 1);
-        var orbit = Make ("BallsOrbit", world, 0, -5.5f).transform;
-        orbit.localScale = gm.BallsParent.transform.localScale;
-        var center = Make ("center", orbit, 0, 200).transform;
-        var point = Make ("point", orbit, 0, 100).transform;
+        var center = Make ("center", world, 0, 200).transform;
+        var point = Make ("point", world, 0, 100).transform;
 
         gm.PickUpBallsParent = Make ("PickUpBallsParent", world);
 

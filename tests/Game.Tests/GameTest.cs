@@ -28,6 +28,7 @@ public abstract class GameTest : IDisposable {
         GameManager.OnlyOnceSplashScreen = false;
         GameManager.NumberOfTimesGamePlayedCountForInterstitialAD = 0;
         GameManager.NumberOfTimesGamePlayedCountForNorvaZoAD = 0;
+        output.GetStringBuilder ().Clear ();
         Host.Start (data, 1);
         Host.Frame ();
     }
@@ -41,18 +42,19 @@ public abstract class GameTest : IDisposable {
     protected void Play () {
         Host.Run (2.5f);
         Host.Button ("GameManager", "StartGamePlay");
-        Host.Run (0.2f);
+        // A resumed board holds isrowMoving for its first second.
+        Host.Run (1.1f);
         WaitForShotEnd ();
     }
 
     /// <summary>
-    /// A saved game to resume: rows[i] stands at yPositions[i] (null: none); per slot '.' empty, a
-    /// digit a block with that number, or an item: P BallPlus, C Coin, V VerticalBreak,
-    /// H HorizontalBreak, S SpreadBall.
+    /// A saved game, as the game saves it (bottom row first), and a new start: rows[i] stands at
+    /// yPositions[i] (null: none); per slot '.' empty, a digit a block with that number, or an item:
+    /// P BallPlus, C Coin, V VerticalBreak, H HorizontalBreak, S SpreadBall.
     /// </summary>
-    protected void Resume (int balls, params string[] rows) {
+    protected void Save (int balls, params string[] rows) {
         int j = 0;
-        for (int y = 0; y < rows.Length; y++) {
+        for (int y = rows.Length - 1; y >= 0; y--) {
             if (rows[y] == null) continue;
             for (int k = 0; k < 7; k++) {
                 char c = rows[y][k];
@@ -69,7 +71,19 @@ public abstract class GameTest : IDisposable {
         PlayerPrefs.SetInt ("savedNumberOfBalls", balls);
         PlayerPrefs.SetInt ("ShouldGamePlayBeRestored", 1);
         Restart ();
+    }
+
+    /// <summary>A saved game, played on.</summary>
+    protected void Resume (int balls, params string[] rows) {
+        Save (balls, rows);
         Play ();
+    }
+
+    /// <summary>A shot up the middle that leaves a block in the bottom row, which then reaches the last yPosition.</summary>
+    protected void LoseAGame () {
+        Resume (1, null, null, null, null, null, "6......", "1......");
+        ShootStraight ();
+        Until (() => gm.isDead);
     }
 
     /// <summary>The row standing at yPositions[y].</summary>
