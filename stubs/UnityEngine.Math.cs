@@ -12,13 +12,11 @@ namespace UnityEngine {
         public static Vector2 operator * (Vector2 a, float d) => new Vector2 (a.x * d, a.y * d);
         public static implicit operator Vector3 (Vector2 v) => new Vector3 (v.x, v.y, 0);
         public static implicit operator Vector2 (Vector3 v) => new Vector2 (v.x, v.y);
-        public override string ToString () => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3 {
         public float x, y, z;
         public Vector3 (float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3 (float x, float y) : this (x, y, 0) { }
         public static Vector3 zero => new Vector3 (0, 0, 0);
         public static Vector3 one => new Vector3 (1, 1, 1);
         public static Vector3 up => new Vector3 (0, 1, 0);
@@ -45,7 +43,6 @@ namespace UnityEngine {
             return current + d / m * maxDelta;
         }
         internal static Vector3 Scale (Vector3 a, Vector3 b) => new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z);
-        public override string ToString () => $"({x:0.00}, {y:0.00}, {z:0.00})";
     }
 
     public struct Quaternion {
@@ -62,7 +59,6 @@ namespace UnityEngine {
         public Color (float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color (1, 1, 1);
         public static Color grey => new Color (0.5f, 0.5f, 0.5f);
-        public override string ToString () => $"RGBA({r:0.00}, {g:0.00}, {b:0.00}, {a:0.00})";
     }
 
     public static class Mathf {
