@@ -45,12 +45,14 @@ public static class Host {
 
     /// <summary>Touches an object: OnMouseDown when it is active and has an enabled collider.</summary>
     public static void Touch (string name) {
+        Engine.StartDue ();
         GameObject go = Find (name);
         if (go != null && go.activeInHierarchy && go.GetComponent<Collider2D> () is Collider2D c && c.enabled) Engine.Send (go, "OnMouseDown");
     }
 
     /// <summary>A UI button: calls the public method of the object's script, with its argument.</summary>
     public static void Button (string name, string method, string arg = null) {
+        Engine.StartDue ();
         GameObject go = Find (name) ?? throw new ArgumentException ("no object " + name);
         foreach (Component c in go.components) {
             MethodInfo m = c.GetType ().GetMethod (method, BindingFlags.Instance | BindingFlags.Public);
