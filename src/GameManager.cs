@@ -485,7 +485,6 @@ public class GameManager : MonoBehaviour, IStoreListener
 	public void GameOver()
 	{
 		PlayerPrefs.SetInt("ShouldGamePlayBeRestored", 0);
-		reportScoreImmediately();
 		ContinuePlaying.SetActive(false);
 		GetOneMoreChance.SetActive(false);
 		Icons.SetActive(false);
