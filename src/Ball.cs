@@ -254,17 +254,19 @@ public class Ball : MonoBehaviour {
                 GameManager.instance.OnlyNumberOfTextUsed.transform.localPosition = new Vector3 (0, 0, 0);
             }
 
+            // Read before the coroutine, which zeroes the velocity at once.
+            Vector2 landingVelocity = rigid.velocity;
             StartCoroutine (MoveTowardsNewXPostion (gameObject));
 
             // Converts the landing position into an angle on the circle around center, so the idle
             // swing in Update starts from where the ball landed.
-            Vector2 direction = transform.localPosition - center.position;
+            Vector2 direction = transform.localPosition - center.localPosition;
 
             float angle = (Mathf.Atan2 (direction.y, direction.x) * Mathf.Rad2Deg - 90 + 360) % 360;
             angle = 360 - angle;
 
             // The swing starts against the horizontal direction the ball was moving in.
-            if (rigid.velocity.x > 0) {
+            if (landingVelocity.x > 0) {
                 way = -1f;
             } else {
                 way = 1f;

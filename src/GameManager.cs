@@ -717,6 +717,8 @@ public class GameManager : MonoBehaviour, IStoreListener
 		instance.canShowPickUpBallTextValue = false;
 		FirstGamePlayHelp.SetActive(false);
 		tempNumberOfBalls = instance.numberOfBalls - 1;
+		if (instance.InstantiatedBallsInDragAndRelease.Length < instance.numberOfBalls)
+			Array.Resize(ref instance.InstantiatedBallsInDragAndRelease, instance.numberOfBalls);
 		instance.InstantiatedBallsInDragAndRelease[0] = instance.FirstBall;
 
 		while (tempNumberOfBalls > 0)
@@ -1084,7 +1086,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 			//Text
 			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), textToShare);
 
-			intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+			intentObject.Call<AndroidJavaObject>("setType", "image/png");
 			AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			unity.GetStatic<AndroidJavaObject>("currentActivity").Call("startActivity", intentObject);
 		}
@@ -1782,6 +1784,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 			temptex.Apply();
 
+			if (tempTexture != null) Destroy(tempTexture);
 			tempTexture = temptex;
 			takeScreenshot = false;
 		}

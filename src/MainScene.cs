@@ -26,8 +26,7 @@ public static class MainScene {
 
         // Balls live in a space scaled by 0.01; the idle swing circles around "center" at the
         // distance to "point", both given in that space. Ball counts every child of BallsParent
-        // as a ball, and it compares a landed ball's localPosition with center.position, so
-        // center and point sit at the origin's scale 1, where both read the same.
+        // as a ball, so center and point sit outside it, at the origin's scale 1.
         gm.BallsParent = Make ("BallsParent", world, 0, -5.5f);
         gm.BallsParent.transform.localScale = new Vector3 (0.01f, 0.01f, 1);
         var center = Make ("center", world, 0, 200).transform;
