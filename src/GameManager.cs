@@ -332,8 +332,8 @@ public class GameManager : MonoBehaviour, IStoreListener
 		FFLabel.SetActive(false);
 		GameOverScreen.SetActive(false);
 		isDead = false;
-		var tempPoss = Vector3.zero;
-		if (InstantiatedBallsInDragAndRelease[0] != null) tempPoss = new Vector3(InstantiatedBallsInDragAndRelease[0].transform.localPosition.x, -7.2f, InstantiatedBallsInDragAndRelease[0].transform.localPosition.z);
+		var tempPos = Vector3.zero;
+		if (InstantiatedBallsInDragAndRelease[0] != null) tempPos = new Vector3(InstantiatedBallsInDragAndRelease[0].transform.localPosition.x, -7.2f, InstantiatedBallsInDragAndRelease[0].transform.localPosition.z);
 		canDragAndRelease = true;
 		isrowMoving = false;
 		PickUpballActive = false;
@@ -353,7 +353,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 		isDead = false;
 		canDeletePowerUpsNow = false;
-		InstantiatedBallsInDragAndRelease[0] = Instantiate(BallPrefab, tempPoss, Quaternion.identity) as GameObject;
+		InstantiatedBallsInDragAndRelease[0] = Instantiate(BallPrefab, tempPos, Quaternion.identity) as GameObject;
 		InstantiatedBallsInDragAndRelease[0].transform.parent = BallsParent.transform;
 
 		FirstBall = InstantiatedBallsInDragAndRelease[0].gameObject;
@@ -696,13 +696,13 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 		if (didMovePerfectly)
 		{
-			int targetJKLposition = -2;
-			int tempCkl = SavedNumberOfRows;
+			int previousYPositionNumber = -2;
+			int rowIndex = SavedNumberOfRows;
 			for (int k = 0; k <= SavedNumberOfRows; k++)
 			{
-				if (InstantiatedRowPrefabs[tempCkl].GetComponent<Row>().currentYPositionNumber == targetJKLposition) InstantiatedRowPrefabs[tempCkl].GetComponent<Row>().currentYPositionNumber++;
-				targetJKLposition = InstantiatedRowPrefabs[tempCkl].GetComponent<Row>().currentYPositionNumber;
-				tempCkl--;
+				if (InstantiatedRowPrefabs[rowIndex].GetComponent<Row>().currentYPositionNumber == previousYPositionNumber) InstantiatedRowPrefabs[rowIndex].GetComponent<Row>().currentYPositionNumber++;
+				previousYPositionNumber = InstantiatedRowPrefabs[rowIndex].GetComponent<Row>().currentYPositionNumber;
+				rowIndex--;
 			}
 		}
 
@@ -915,17 +915,17 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 				if (rowObject.transform.localPosition.y < -6)
 				{
-					int tempjulala = 0;
+					int nextRowIndex = 0;
 					for (int i = 0; i < InstantiatedRowPrefabs.Length; i++)
 						if (rowObject == InstantiatedRowPrefabs[i])
 						{
-							tempjulala = i;
+							nextRowIndex = i;
 							break;
 						}
 
-					tempjulala++;
-					if (tempjulala > InstantiatedRowPrefabs.Length - 1) tempjulala = 0;
-					DisableThisRowAfterRevive = tempjulala;
+					nextRowIndex++;
+					if (nextRowIndex > InstantiatedRowPrefabs.Length - 1) nextRowIndex = 0;
+					DisableThisRowAfterRevive = nextRowIndex;
 					Destroy(rowObject);
 				}
 			}
