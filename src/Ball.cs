@@ -134,7 +134,7 @@ public class Ball : MonoBehaviour {
     /// Brings a landed ball to the landing point of the first ball back this shot, then waits until
     /// every released ball is down before one coroutine ends the shot.
     /// </summary>
-    private IEnumerator MoveTowardsNewXPostion (GameObject obj) {
+    private IEnumerator MoveTowardsNewXPosition (GameObject obj) {
         gameObject.GetComponent<CircleCollider2D> ().enabled = false;
         rigid.velocity = Vector2.zero;
 
@@ -256,7 +256,7 @@ public class Ball : MonoBehaviour {
 
             // Read before the coroutine, which zeroes the velocity at once.
             Vector2 landingVelocity = rigid.velocity;
-            StartCoroutine (MoveTowardsNewXPostion (gameObject));
+            StartCoroutine (MoveTowardsNewXPosition (gameObject));
 
             // Converts the landing position into an angle on the circle around center, so the idle
             // swing in Update starts from where the ball landed.

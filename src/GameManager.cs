@@ -37,7 +37,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 	public bool canDragAndRelease;
 	public bool canPlayLevelUpSound;
 
-	public static string coins200dentifier = "com.norvazo.xzballz.200";
+	public static string coins200Identifier = "com.norvazo.xzballz.200";
 	public static string coins500Identifier = "com.norvazo.xzballz.500";
 	public static string coins900Identifier = "com.norvazo.xzballz.900";
 
@@ -77,7 +77,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 	public static string noAdsIdentifier = "com.norvazo.xzballz.noads";
 	public GameObject GetOneMoreChance;
 	public bool didStartGame;
-	public float fillImageTmer = 5f;
+	public float fillImageTimer = 5f;
 
 	public int highScore;
 	public Text HighScoreText;
@@ -93,8 +93,8 @@ public class GameManager : MonoBehaviour, IStoreListener
 	public GameObject[] InstantiatedRowPrefabs;
 	public GameObject InstantiatedRowsParent;
 	public GameObject[] InstantiateSavedRows;
-	public string InterstitalAdAndroid;
-	public string InterstitalAdIOS;
+	public string InterstitialAdAndroid;
+	public string InterstitialAdIOS;
 	public bool isCollectedBallCoroutineRunning;
 	public bool isDead;
 	public bool isrowMoving;
@@ -216,7 +216,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 		ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
 		builder.AddProduct(noAdsIdentifier, ProductType.NonConsumable);
-		builder.AddProduct(coins200dentifier, ProductType.Consumable);
+		builder.AddProduct(coins200Identifier, ProductType.Consumable);
 		builder.AddProduct(coins500Identifier, ProductType.Consumable);
 		builder.AddProduct(coins900Identifier, ProductType.Consumable);
 
@@ -385,7 +385,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 	}
 
 
-	public void DeleteAllInstanitatedRows()
+	public void DeleteAllInstantiatedRows()
 	{
 		if (InstantiatedRowsParent != null)
 			for (int i = 0; i < InstantiatedRowsParent.transform.childCount; i++)
@@ -473,7 +473,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 		while (timer >= 0)
 		{
 			timer -= Time.deltaTime;
-			image.fillAmount -= (1f / fillImageTmer) * Time.deltaTime;
+			image.fillAmount -= (1f / fillImageTimer) * Time.deltaTime;
 			yield return null;
 		}
 
@@ -965,7 +965,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 	private void OnApplicationQuit()
 	{
-		DeleteAllInstanitatedRows();
+		DeleteAllInstantiatedRows();
 	}
 
 
@@ -1222,7 +1222,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 		else if (CONSUMABLE_PRODUCT_ID == "coin200")
 		{
-			controller.InitiatePurchase(coins200dentifier);
+			controller.InitiatePurchase(coins200Identifier);
 		}
 
 		else if (CONSUMABLE_PRODUCT_ID == "coin500")
@@ -1254,7 +1254,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 		NorvazoPromo.RemoveNorvaZoSquare();
 		reloadGame = true;
 		ClearSavedGameState();
-		DeleteAllInstanitatedRows();
+		DeleteAllInstantiatedRows();
 		SceneManager.LoadScene(0);
 	}
 
@@ -1481,13 +1481,13 @@ public class GameManager : MonoBehaviour, IStoreListener
 				GetOneMoreChance.SetActive(true);
 				Icons.SetActive(false);
 				GetOneMoreChance.GetComponent<Image>().fillAmount = 1;
-				StartCoroutine(FillImageTimer(GetOneMoreChance.GetComponent<Image>(), fillImageTmer));
+				StartCoroutine(FillImageTimer(GetOneMoreChance.GetComponent<Image>(), fillImageTimer));
 			}
 			else
 			{
 				ContinuePlaying.SetActive(true);
 				ContinuePlaying.GetComponent<Image>().fillAmount = 1;
-				StartCoroutine(FillImageTimer(ContinuePlaying.GetComponent<Image>(), fillImageTmer));
+				StartCoroutine(FillImageTimer(ContinuePlaying.GetComponent<Image>(), fillImageTimer));
 			}
 			PlayerPrefs.SetInt("rewardedVideoAdOnlyOnce", 1);
 		}
@@ -1604,7 +1604,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 			showCrossPromo();
 		}
 
-		DeleteAllInstanitatedRows();
+		DeleteAllInstantiatedRows();
 		VideoCoinObject.SetActive(false);
 		YouWon20CoinsObject.SetActive(false);
 		Application.targetFrameRate = 60;
@@ -1877,7 +1877,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 	{
 		if (productIdentifier == noAdsIdentifier)
 			NoAds();
-		else if (productIdentifier == coins200dentifier)
+		else if (productIdentifier == coins200Identifier)
 			Inapp200();
 		else if (productIdentifier == coins500Identifier)
 			Inapp500();
