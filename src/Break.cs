@@ -48,7 +48,7 @@ public class Break : MonoBehaviour {
     /// </summary>
     public void DisableThisItem () {
         if (PickUpBall != null) {
-            GameObject go = Instantiate (PickUpBall, transform.position, Quaternion.identity) as GameObject;
+            GameObject go = Instantiate (PickUpBall, transform.position, Quaternion.identity);
             go.transform.parent = GameManager.instance.PickUpBallsParent.transform;
         } else {
             GameManager.instance.isComeFirstBall = true;

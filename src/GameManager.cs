@@ -353,13 +353,13 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 		isDead = false;
 		canDeletePowerUpsNow = false;
-		InstantiatedBallsInDragAndRelease[0] = Instantiate(BallPrefab, tempPos, Quaternion.identity) as GameObject;
+		InstantiatedBallsInDragAndRelease[0] = Instantiate(BallPrefab, tempPos, Quaternion.identity);
 		InstantiatedBallsInDragAndRelease[0].transform.parent = BallsParent.transform;
 
 		FirstBall = InstantiatedBallsInDragAndRelease[0].gameObject;
 		FirstBall.GetComponent<Ball>().isFirstBall = true;
 		InstantiatedBallsInDragAndRelease[0] = FirstBall;
-		if (OnlyNumberOfTextUsed == null) OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.up * 0, Quaternion.identity) as GameObject;
+		if (OnlyNumberOfTextUsed == null) OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.up * 0, Quaternion.identity);
 		OnlyNumberOfTextUsed.transform.parent = NumberOfBallText.transform;
 		OnlyNumberOfTextUsed.transform.localPosition = new Vector3(0, 0, 0);
 		rewardedVideoAdOnlyOnce = true;
@@ -666,7 +666,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 		for (int i = 0; i <= SavedNumberOfRows; i++)
 			if (!isDead)
 			{
-				InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs] = Instantiate(RowPrefab, InitialPosition, Quaternion.identity) as GameObject;
+				InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs] = Instantiate(RowPrefab, InitialPosition, Quaternion.identity);
 				InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs].transform.SetParent(InstantiatedRowsParent.transform);
 				InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs].transform.localPosition = InitialPosition;
 				InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs].transform.localScale = Vector3.one;
@@ -741,7 +741,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 			}
 
 			startPositionForBallPrefab.z = 0;
-			var temp = Instantiate(instance.BallPrefab, startPositionForBallPrefab, Quaternion.identity) as GameObject;
+			var temp = Instantiate(instance.BallPrefab, startPositionForBallPrefab, Quaternion.identity);
 			temp.transform.parent = BallsParent.transform;
 			temp.transform.localScale = new Vector3(100f, 100f, 1f);
 			temp.transform.localPosition = startPositionForBallPrefab;
@@ -779,7 +779,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 	public void InstantiateAtInitialPosition()
 	{
-		InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs] = Instantiate(RowPrefab, InitialPosition, Quaternion.identity) as GameObject;
+		InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs] = Instantiate(RowPrefab, InitialPosition, Quaternion.identity);
 		InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs].transform.SetParent(InstantiatedRowsParent.transform);
 		InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs].transform.localScale = Vector3.one;
 		InstantiatedRowPrefabs[numberOfInstantiatedRowPrefabs].transform.localPosition = InitialPosition;
@@ -821,8 +821,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 			text.Append("\t");
 		}
 
-		string result = text.ToString();
-		return result;
+		return text.ToString();
 	}
 
 	public void LowerAllRowPrefabs()
@@ -900,8 +899,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 		if (rowObject != null)
 		{
-			var temp = rowObject.GetComponent<Row>();
-			temp.currentYPositionNumber++;
+			rowObject.GetComponent<Row>().currentYPositionNumber++;
 
 			if (rowObject.GetComponent<Row>().currentYPositionNumber == yPositions.Length - 1)
 			{
@@ -1686,13 +1684,12 @@ public class GameManager : MonoBehaviour, IStoreListener
 			isDead = false;
 			canDeletePowerUpsNow = false;
 
-			var temp = Instantiate(BallPrefab, Vector3.up * -7.2f, Quaternion.identity) as GameObject;
-			FirstBall = temp.gameObject;
+			FirstBall = Instantiate(BallPrefab, Vector3.up * -7.2f, Quaternion.identity);
 			FirstBall.GetComponent<Ball>().isFirstBall = true;
 
 			InstantiatedBallsInDragAndRelease = new GameObject[1000];
 			InstantiatedBallsInDragAndRelease[0] = FirstBall;
-			OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.up * 0, Quaternion.identity) as GameObject;
+			OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.up * 0, Quaternion.identity);
 			OnlyNumberOfTextUsed.transform.parent = NumberOfBallText.transform;
 			OnlyNumberOfTextUsed.transform.position = Vector3.zero;
 			OnlyNumberOfTextUsed.transform.localPosition = new Vector3(0, 0, 0);
