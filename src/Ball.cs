@@ -251,7 +251,7 @@ public class Ball : MonoBehaviour {
             isComeBack = true;
 
             if (GameManager.instance.tempNumberOfBalls == 0) {
-                GameManager.instance.OnlyNumberOfTextUsed.transform.localPosition = new Vector3 (0, 0, 0);
+                GameManager.instance.OnlyNumberOfTextUsed.transform.localPosition = Vector3.zero;
             }
 
             // Read before the coroutine, which zeroes the velocity at once.
@@ -335,8 +335,8 @@ public class Ball : MonoBehaviour {
                 GameManager.instance.CollectedBallTextObject = Instantiate (NumberOfNewBallsText, numberOfBallTextPosition + Vector3.up * 0.5f, Quaternion.identity);
                 GameManager.instance.CollectedBallTextObject.GetComponent<TextMesh> ().text = "+" + collectedNumberOfPickUpBalls;
                 GameManager.instance.CollectedBallTextObject.transform.parent = GameManager.instance.NumberOfBallText.transform;
-                GameManager.instance.CollectedBallTextObject.transform.localPosition = new Vector3 (0, 0, 0);
-                GameManager.instance.CollectedBallTextObject.transform.localScale = new Vector3 (1, 1, 1);
+                GameManager.instance.CollectedBallTextObject.transform.localPosition = Vector3.zero;
+                GameManager.instance.CollectedBallTextObject.transform.localScale = Vector3.one;
                 StartCoroutine (GameManager.instance.CollectedBallsText (GameManager.instance.CollectedBallTextObject));
 
             }

@@ -150,7 +150,7 @@ public class Break : MonoBehaviour {
         // Centres the beam at x of this item and y 0, then raises it by 1 unit after parenting.
         ObjectBreak.transform.position = new Vector3 (gameObject.transform.position.x, 0, 0);
         ObjectBreak.transform.parent = gameObject.transform;
-        ObjectBreak.transform.position += Vector3.up * 1;
+        ObjectBreak.transform.position += Vector3.up;
 
         GameManager.instance.PlayThisAudio (GameManager.instance.Laser, GameManager.instance.LaserAudioEffectSource, 0.125f);
 

@@ -359,9 +359,9 @@ public class GameManager : MonoBehaviour, IStoreListener
 		FirstBall = InstantiatedBallsInDragAndRelease[0].gameObject;
 		FirstBall.GetComponent<Ball>().isFirstBall = true;
 		InstantiatedBallsInDragAndRelease[0] = FirstBall;
-		if (OnlyNumberOfTextUsed == null) OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.up * 0, Quaternion.identity);
+		if (OnlyNumberOfTextUsed == null) OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.zero, Quaternion.identity);
 		OnlyNumberOfTextUsed.transform.parent = NumberOfBallText.transform;
-		OnlyNumberOfTextUsed.transform.localPosition = new Vector3(0, 0, 0);
+		OnlyNumberOfTextUsed.transform.localPosition = Vector3.zero;
 		rewardedVideoAdOnlyOnce = true;
 		InstantiatedBallsInDragAndRelease[0].transform.localPosition = new Vector3(InstantiatedBallsInDragAndRelease[0].transform.localPosition.x, -7.2f, InstantiatedBallsInDragAndRelease[0].transform.localPosition.z);
 		tempNumberOfBalls = numberOfBalls;
@@ -757,7 +757,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 		instance.OnlyNumberOfTextUsed.GetComponent<TextMesh>().text = string.Empty;
 		instance.OnlyNumberOfTextUsed.transform.parent = instance.NumberOfBallText.transform;
-		instance.OnlyNumberOfTextUsed.transform.localPosition = new Vector3(0, 0, 0);
+		instance.OnlyNumberOfTextUsed.transform.localPosition = Vector3.zero;
 	}
 
 	public void InstantiateAndLowerPrefabs()
@@ -1689,10 +1689,10 @@ public class GameManager : MonoBehaviour, IStoreListener
 
 			InstantiatedBallsInDragAndRelease = new GameObject[1000];
 			InstantiatedBallsInDragAndRelease[0] = FirstBall;
-			OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.up * 0, Quaternion.identity);
+			OnlyNumberOfTextUsed = Instantiate(NumberOfTextPrefab, Vector3.zero, Quaternion.identity);
 			OnlyNumberOfTextUsed.transform.parent = NumberOfBallText.transform;
 			OnlyNumberOfTextUsed.transform.position = Vector3.zero;
-			OnlyNumberOfTextUsed.transform.localPosition = new Vector3(0, 0, 0);
+			OnlyNumberOfTextUsed.transform.localPosition = Vector3.zero;
 			OnlyNumberOfTextUsed.transform.localScale = new Vector3(20, 20, 20);
 			FirstBall.transform.parent = BallsParent.transform;
 			FirstBall.transform.localPosition = Vector3.zero;
