@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J4 blocks, J5 items, J7 fast forward, J8 game over, J9 continue, J11 save and resume.</summary>
+/// <summary>Blocks, items, fast forward, game over, continue, save and resume.</summary>
 public class BoardTests : GameTest {
     static int Value (Row row, int slot) => row.ValueOfObstacle[slot];
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J12 pause, J13 sound, J14 menus, J15 shop.</summary>
+/// <summary>Pause, sound, menus, shop.</summary>
 public class MenuTests : GameTest {
     static ShopSet Set (int index) => gm.ShopSets[index].GetComponent<ShopSet> ();
 

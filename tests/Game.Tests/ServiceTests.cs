@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J16 store, J17 video coins, J18 share, J19 links, J20 leaderboard.</summary>
+/// <summary>Store, video coins, share, links, leaderboard.</summary>
 public class ServiceTests : GameTest {
     [Fact]
     public void APaidCoinPackAddsItsCoinsAndAnUnpaidOneOrARestoreChangesNothing () {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1 launch, J2 play, J3 shoot, J6 end of shot, J10 replay.</summary>
+/// <summary>Launch, play, shoot, end of shot, replay.</summary>
 public class StartTests : GameTest {
     [Fact]
     public void LaunchShowsTheSplashThenTheMainMenuWithTheSavedCoinsAndSound () {
